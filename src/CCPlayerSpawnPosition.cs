@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class CCPlayerSpawnPosition : CCObject
+{
+	public CCPlayerSpawnPosition()
+	{
+	}
+}

@@ -364,9 +364,9 @@ public class CCPlayer : CCObject {
 
 				}
 
-				if (!IsInvoking ("PassThrough")) {
+				if (!IsInvoking ("PassThroughOneWayPlatform")) {
 
-					Invoke ("PassThrough", 1f);
+					Invoke ("PassThroughOneWayPlatform", 1f);
 
 				}
 
@@ -387,7 +387,7 @@ public class CCPlayer : CCObject {
 		if (jumpBlocked) {
 
 			jumpBlocked = false;
-			CancelInvoke ("PassThrough");
+			CancelInvoke ("PassThroughOneWayPlatform");
 
 		}
 

@@ -1,0 +1,4 @@
+// The weapon's bullet.
+public class CCBullet : CCObject
+{
+}

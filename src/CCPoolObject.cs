@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public interface CCPoolObject
+{
+	GameObject gameObject { get; }
+
+	void OnSpawn();
+
+	void OnDespawn();
+}

@@ -1,0 +1,4 @@
+public class CCShootingTrap : CCObject
+{
+	public enum Orientation { TOP, RIGHT, BOTTOM, LEFT }
+}

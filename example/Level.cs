@@ -35,7 +35,9 @@ public static class Level
 		manager.gameObject.AddComponent<AudioSource>().clip = Clip("Music", 60);
 		manager.poolManager = Child("Pool", manager.transform).AddComponent<CCPoolManager>();
 		manager.statsManager = manager.gameObject.AddComponent<CCStatsManager>();
-		manager.gameObject.AddComponent<CCGuiManager>().hitOverlay = Child("HitOverlay", manager.transform).AddComponent<Renderer>().gameObject;
+		Renderer overlay = Child("HitOverlay", manager.transform).AddComponent<Renderer>();
+		overlay.sharedMaterial.color = new Color(1, 1, 1, 0);
+		manager.gameObject.AddComponent<CCGuiManager>().hitOverlay = overlay.gameObject;
 		manager.tilemap = Child("Map", manager.transform).AddComponent<CCTileMap>();
 		manager.tilemap.map = new CCMap { width = width, height = height, tileWidth = 1 };
 		particle = Scene.Prefab(Child("Particle").AddComponent<ParticleSystem>());

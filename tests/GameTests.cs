@@ -80,7 +80,7 @@ public class GameTests
 	[Fact]
 	public void PauseStopsUpdatesBodiesAndAnimatorsAndResumeUndoesIt()
 	{
-		Level.SpawnPoint("Spawner", 5, -5, "spawnObject", "Enemy", "spawnDelay", "0.1");
+		CCSpawnPoint spawner = Level.SpawnPoint("Spawner", 5, -5, "spawnObject", "Enemy", "spawnDelay", "0.1");
 		CCEnemy moving = Level.MapObject<CCEnemy>("Moving", 6, -5, 1, 1);
 		moving.gameObject.AddComponent<Rigidbody2D>();
 		moving.gameObject.AddComponent<Animator>();
@@ -91,12 +91,14 @@ public class GameTests
 		manager.SetPaused(true);
 		Scene.RunFrames(20);
 		Assert.Equal(2, Object.FindObjectsOfType<CCEnemy>().Length);
+		Assert.False(spawner.enabled);
 		Assert.True(moving.rigidbody2D.isKinematic);
 		Assert.False(moving.animator.enabled);
 		Assert.False(floating.rigidbody2D.isKinematic);
 		manager.SetPaused(false);
 		Scene.RunFrames(5);
 		Assert.Equal(3, Object.FindObjectsOfType<CCEnemy>().Length);
+		Assert.True(spawner.enabled);
 		Assert.False(moving.rigidbody2D.isKinematic);
 		Assert.True(moving.animator.enabled);
 	}
@@ -305,17 +307,27 @@ public class GameTests
 	}
 
 	[Fact]
-	public void HitLowersHealthAndOutsideDeathmatchLeavesThePlayerUnhittableForAWhile()
+	public void HitLowersHealthFadesTheBarsAndOutsideDeathmatchLeavesThePlayerUnhittableForAWhile()
 	{
 		CCPlayer player = Level.Player("Player", 5, -18);
-		Scene.RunFrame();
+		Material bar = player.healthBar.sharedMaterial, overlay = CCGuiManager.GetInstance().hitOverlay.GetComponent<Renderer>().sharedMaterial;
+		Scene.RunFrames(150);
+		Assert.Equal(0, bar.color.a);
 		manager.gameMode = CCGameManager.GameMode.COOP;
 		player.Hit(0.3f);
 		player.Hit(0.3f);
 		Assert.Equal(0.7f, player.health, 4);
 		Assert.Same(player.healthBarState[2], player.healthBar.sprite);
 		Assert.Equal(0.3f, manager.statsManager.damageTaken, 4);
-		Scene.RunFrames(51);
+		Assert.Equal(player.flashColor, player.playerSpine.meshRenderer.sharedMaterial.color);
+		Scene.RunFrames(5);
+		Assert.Equal(1, overlay.color.a, 3);
+		Scene.RunFrames(10);
+		Assert.Equal(1, bar.color.a);
+		Scene.RunFrames(100);
+		Assert.Equal(0, bar.color.a);
+		Assert.Equal(0, overlay.color.a);
+		Assert.Equal(Color.white, player.playerSpine.meshRenderer.sharedMaterial.color);
 		manager.gameMode = CCGameManager.GameMode.DEATHMATCH;
 		player.Hit(0.3f);
 		player.Hit(0.3f);

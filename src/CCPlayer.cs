@@ -750,9 +750,9 @@ public class CCPlayer : CCObject {
 	
 		base.Flip ();
 
-		Quaternion healthBarRotation = this.transform.rotation;
+		Vector3 healthBarRotation = this.transform.rotation.eulerAngles;
 		healthBarRotation.y -= 180;
-		healthBar.transform.rotation =	healthBarRotation;
+		healthBar.transform.rotation =	Quaternion.Euler(healthBarRotation);
 
 	}
 	

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Xml.Linq;
 using System.Xml.XPath;
@@ -94,15 +95,15 @@ public class CCReflection : MonoBehaviour
                         field.SetValue(this, value == "true");
                         break;
                     case "System.Single":
-                        field.SetValue(this, float.Parse(value));
+                        field.SetValue(this, float.Parse(value, CultureInfo.InvariantCulture));
                         break;
                     case "System.Int32":
                         field.SetValue(this, int.Parse(value));
                         break;
                     case "UnityEngine.Vector2":
                         string[] values = value.Split(',');
-                        float x = float.Parse(values[0]);
-                        float y = float.Parse(values[1]);
+                        float x = float.Parse(values[0], CultureInfo.InvariantCulture);
+                        float y = float.Parse(values[1], CultureInfo.InvariantCulture);
                         field.SetValue(this, new Vector2(x, y));
                         break;
                     case "System.String":

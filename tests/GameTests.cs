@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -32,14 +33,17 @@ public class GameTests
 		CCObject target = Level.MapObject<CCObject>("Target", 5, -5, 1, 1);
 		CCObject hidden = Level.MapObject<CCObject>("Hidden", 1, -1, 1, 1, "deactivated", "true");
 		Probe probe = Level.MapObject<Probe>("Probe", 3, -4, 2, 1, "offset", "1.5,-2", "count", "7", "label", "door",
-			"facingRight", "false", "resize", "2", "target", "Target", "targetLaterDelay", "250");
+			"facingRight", "false", "resize", "1.5", "target", "Target", "targetLaterDelay", "250");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Scene.RunFrame();
+		CultureInfo.CurrentCulture = culture;
 		Assert.Equal(new Vector2(1.5f, -2), probe.offset);
 		Assert.Equal(7, probe.count);
 		Assert.Equal("door", probe.label);
 		Assert.False(probe.facingRight);
 		Assert.Equal(new Vector3(3, -4, 0), probe.transform.position);
-		Assert.Equal(new Vector3(2, 2, 2), probe.transform.localScale);
+		Assert.Equal(new Vector3(1.5f, 1.5f, 1.5f), probe.transform.localScale);
 		Assert.Same(target, probe.targetObjects["Default"]);
 		Assert.Equal(250, probe.targetDelays["Later"]);
 		Assert.False(hidden.gameObject.activeSelf);
@@ -224,6 +228,7 @@ public class GameTests
 		player.Move(-1);
 		Assert.False(player.facingRight);
 		Assert.Equal(180, player.transform.rotation.eulerAngles.y, 3);
+		Assert.Equal(0, player.healthBar.transform.rotation.eulerAngles.y, 3);
 		Level.Solid("Wall", 3, -15, 1, 10);
 		player.transform.position = new Vector2(4, -12);
 		player.rigidbody2D.velocity = new Vector2(-5, -3);

@@ -21,7 +21,7 @@ public class CCStoneCageTrapStone : CCObject {
 
 	}
 
-	private void RemoceStone () {
+	private void RemoveStone () {
 
 		RemoveDamage ();
 		Destroy (gameObject);
@@ -36,7 +36,7 @@ public class CCStoneCageTrapStone : CCObject {
 
 	public override void OnCollisionEnterGround (Collision2D coll) {
 
-		RemoceStone ();
+		RemoveStone ();
 
 	}
 
@@ -47,7 +47,7 @@ public class CCStoneCageTrapStone : CCObject {
 			player.Hit (currentDamage, false, null);
 		
 		}
-		RemoceStone ();
+		RemoveStone ();
 
 	}
 
@@ -59,7 +59,7 @@ public class CCStoneCageTrapStone : CCObject {
 
 		}
 
-		RemoceStone ();
+		RemoveStone ();
 
 	}
 

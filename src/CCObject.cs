@@ -312,39 +312,39 @@ public class CCObject
 
 	protected void OnCollisionExit2D(Collision2D coll)
 	{
-		CCObject cCObject = coll.gameObject.GetComponent<CCObject>();
-		OnCollisionExitCCObject(cCObject, coll);
+		CCObject ccObject = coll.gameObject.GetComponent<CCObject>();
+		OnCollisionExitCCObject(ccObject, coll);
 
 		string tag = coll.collider.tag;
 		if(tag == "Player")
 		{
-			CCPlayer cCPlayer = coll.gameObject.GetComponent<CCPlayer>();
-			OnCollisionExitPlayer(cCPlayer, coll);
+			CCPlayer player = coll.gameObject.GetComponent<CCPlayer>();
+			OnCollisionExitPlayer(player, coll);
 		}
 	}
 
     protected void OnCollisionEnter2D(Collision2D coll)
     {
-		CCObject cCObject = coll.gameObject.GetComponent<CCObject>();
+		CCObject ccObject = coll.gameObject.GetComponent<CCObject>();
         if (coll.collider.gameObject.layer == LayerMask.NameToLayer("Ground"))
         {
             OnCollisionEnterGround(coll);
         }
         else
         {
-            OnCollisionEnterCCObject(cCObject, coll);
+            OnCollisionEnterCCObject(ccObject, coll);
         }
 
 		string tag = coll.collider.tag;
 		if(tag == "Player")
 		{
-			CCPlayer cCPlayer = coll.gameObject.GetComponent<CCPlayer>();
-			OnCollisionEnterPlayer(cCPlayer, coll);
+			CCPlayer player = coll.gameObject.GetComponent<CCPlayer>();
+			OnCollisionEnterPlayer(player, coll);
 		}
 		else if(tag == "Enemy")
 		{
-			CCEnemy cCEnemy = coll.gameObject.GetComponent<CCEnemy>();
-			OnCollisionEnterEnemy(cCEnemy, coll);
+			CCEnemy enemy = coll.gameObject.GetComponent<CCEnemy>();
+			OnCollisionEnterEnemy(enemy, coll);
 		}
     }
 
@@ -375,26 +375,26 @@ public class CCObject
 
 	protected void OnCollisionStay2D(Collision2D coll)
 	{
-		CCObject cCObject = coll.gameObject.GetComponent<CCObject>();
+		CCObject ccObject = coll.gameObject.GetComponent<CCObject>();
         if (coll.collider.gameObject.layer == LayerMask.NameToLayer("Ground"))
         {
             OnCollisionStayGround(coll);
         }
         else
         {
-            OnCollisionStayCCObject(cCObject, coll);
+            OnCollisionStayCCObject(ccObject, coll);
         }
 
         string tag = coll.collider.tag;
         if (tag == "Player")
         {
-            CCPlayer cCPlayer = coll.gameObject.GetComponent<CCPlayer>();
-            OnCollisionStayPlayer(cCPlayer, coll);
+            CCPlayer player = coll.gameObject.GetComponent<CCPlayer>();
+            OnCollisionStayPlayer(player, coll);
         }
         else if (tag == "Enemy")
         {
-            CCEnemy cCEnemy = coll.gameObject.GetComponent<CCEnemy>();
-            OnCollisionStayEnemy(cCEnemy, coll);
+            CCEnemy enemy = coll.gameObject.GetComponent<CCEnemy>();
+            OnCollisionStayEnemy(enemy, coll);
         }
 	}
 
@@ -422,19 +422,19 @@ public class CCObject
         }
         else
         {
-			CCObject cCObject = other.GetComponent<CCObject>();
-			OnTriggerStayCCObject(cCObject, other);
+			CCObject ccObject = other.GetComponent<CCObject>();
+			OnTriggerStayCCObject(ccObject, other);
 
 			string tag = other.tag;
 			if(tag == "Player")
 			{
-				CCPlayer cCPlayer = other.GetComponent<CCPlayer>();
-				OnTriggerStayPlayer(cCPlayer);
+				CCPlayer player = other.GetComponent<CCPlayer>();
+				OnTriggerStayPlayer(player);
 			} 
 			else if(tag == "Enemy")
 			{
-				CCEnemy cCEnemy = other.GetComponent<CCEnemy>();
-				OnTriggerStayEnemy(cCEnemy);
+				CCEnemy enemy = other.GetComponent<CCEnemy>();
+				OnTriggerStayEnemy(enemy);
 			}
         }
 	}
@@ -463,22 +463,22 @@ public class CCObject
         }
         else
         {
-			CCObject cCObject = other.GetComponent<CCObject>();
-            OnTriggerEnterCCObject(cCObject, other);
+			CCObject ccObject = other.GetComponent<CCObject>();
+            OnTriggerEnterCCObject(ccObject, other);
 
 			string tag = other.tag;
 			if(tag == "Player")
 			{
-				CCPlayer cCPlayer = other.GetComponent<CCPlayer>();
-				OnTriggerEnterPlayer(cCPlayer);
+				CCPlayer player = other.GetComponent<CCPlayer>();
+				OnTriggerEnterPlayer(player);
 			} else if(tag == "Enemy")
 			{
-				CCEnemy cCEnemy = other.GetComponent<CCEnemy>();
-				OnTriggerEnterEnemy(cCEnemy);
+				CCEnemy enemy = other.GetComponent<CCEnemy>();
+				OnTriggerEnterEnemy(enemy);
 			} else if(tag == "Bullet")
 			{
-				CCBullet cCBullet = other.GetComponent<CCBullet>();
-				OnTriggerEnterBullet(cCBullet);
+				CCBullet bullet = other.GetComponent<CCBullet>();
+				OnTriggerEnterBullet(bullet);
 			}
         }
 	}
@@ -489,14 +489,14 @@ public class CCObject
 
 	protected void OnTriggerExit2D(Collider2D other)
 	{
-		CCObject cCObject = other.GetComponent<CCObject>();
-		OnTriggerExitCCObject(cCObject);
+		CCObject ccObject = other.GetComponent<CCObject>();
+		OnTriggerExitCCObject(ccObject);
 
 		string tag = other.tag;
 		if(tag == "Player")
 		{
-			CCPlayer cCPlayer = other.GetComponent<CCPlayer>();
-			OnTriggerExitPlayer(cCPlayer);
+			CCPlayer player = other.GetComponent<CCPlayer>();
+			OnTriggerExitPlayer(player);
 		}
 	}
 

@@ -83,14 +83,14 @@ public class CCSpawnPoint : CCObject {
         {
             prefab = (Resources.Load(spawnObject) as GameObject).GetComponent<CCObject>();
         }
-        CCObject cCObject = gameManager.poolManager.Spawn(prefab, gameObject.transform) as CCObject;
+        CCObject spawnedObject = gameManager.poolManager.Spawn(prefab, gameObject.transform) as CCObject;
         Hashtable props = properties.Clone() as Hashtable;
         props.Remove("spawnObject");
         props.Remove("spawnDelay");
         props.Remove("spawnRepeat");
         props.Remove("spawnMax");
         props.Remove("spawnStartDelay");
-		cCObject.Setup(position, size, props, tileSize, type);
+		spawnedObject.Setup(position, size, props, tileSize, type);
 		timeSinceLastSpawn = 0;
 
 		if(spawnRepeat > 0 && iteration >= spawnRepeat)

@@ -72,8 +72,8 @@ public class CCOneWayPlatform : CCObject {
 
                     if (rayHit.collider.tag == "Player")
                     {
-                        ignore.Add(rayHit.collider.gameObject.GetComponent<BoxCollider2D>() as Collider2D);
-                        Physics2D.IgnoreCollision(rayHit.collider.gameObject.GetComponent<BoxCollider2D>() as Collider2D, boxCollider);
+                        ignore.Add(rayHit.collider.gameObject.GetComponent<BoxCollider2D>());
+                        Physics2D.IgnoreCollision(rayHit.collider.gameObject.GetComponent<BoxCollider2D>(), boxCollider);
                     }
                 }
             }
@@ -83,8 +83,7 @@ public class CCOneWayPlatform : CCObject {
     public RaycastHit2D[] DrawLineCast(Vector2 start, Vector2 end)
     {
         Debug.DrawLine(start, end, Color.green);
-        RaycastHit2D[] hit = Physics2D.LinecastAll(start, end);
-        return hit;
+        return Physics2D.LinecastAll(start, end);
     }
 
     public void PassThrough(List<Collider2D> colliders)

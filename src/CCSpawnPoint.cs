@@ -83,7 +83,7 @@ public class CCSpawnPoint : CCObject {
         {
             prefab = (Resources.Load(spawnObject) as GameObject).GetComponent<CCObject>();
         }
-        CCObject spawnedObject = gameManager.poolManager.Spawn(prefab, gameObject.transform) as CCObject;
+        CCObject spawnedObject = gameManager.poolManager.Spawn(prefab, gameObject.transform);
         Hashtable props = properties.Clone() as Hashtable;
         props.Remove("spawnObject");
         props.Remove("spawnDelay");

@@ -54,7 +54,7 @@ public class CCStoneCageTrap : CCObject {
 		}
 
 		GameObject stones = Instantiate(stonePackPrefab, transform.position, Quaternion.identity) as GameObject;
-		stones.gameObject.transform.parent = gameObject.transform;
+		stones.transform.parent = gameObject.transform;
 		empty = false;
 		spriteRenderer.sprite = closeSprite;
 	}
@@ -81,9 +81,7 @@ public class CCStoneCageTrap : CCObject {
 		foreach (Vector2 raycast in raycasts) {
 			
 			float length = raycast.magnitude;
-			float px = raycast.x;
-			float py = raycast.y;
-			if (Physics2D.Raycast ((Vector2)transform.position, new Vector2 (px, py), length, mask)) {
+			if (Physics2D.Raycast (transform.position, raycast, length, mask)) {
 				
 				return true;
 				
@@ -108,9 +106,7 @@ public class CCStoneCageTrap : CCObject {
 			
 			foreach (Vector2 raycast in raycasts) {
 				
-				float px = raycast.x;
-				float py = raycast.y;
-				Gizmos.DrawRay (transform.position, new Vector2 (px, py));
+				Gizmos.DrawRay (transform.position, raycast);
 				
 			}
 			

@@ -34,7 +34,7 @@ public class CCOneWayPlatform : CCObject {
 
         Vector2 platformSize = boxCollider.bounds.size;
 
-        float startX0 = pos.y + platformSize.y / 2 - offset;
+        float startY = pos.y + platformSize.y / 2 - offset;
 
         float x0 = pos.x - platformSize.x / 2 - lineOverflow;
         float x1 = pos.x + platformSize.x / 2 + lineOverflow;
@@ -50,7 +50,7 @@ public class CCOneWayPlatform : CCObject {
 
         for (int i = 0; i <= height / lineHeight; i++)
         {
-            float y = startX0;
+            float y = startY;
             y -= lineHeight * i;
             Hit(x0, x1, y);
         }

@@ -219,14 +219,14 @@ public class CCPlayer : CCObject {
 
 	private void ApplyRecoil () {
 
-		Vector2 _recoil = weapon.recoil;
+		Vector2 recoilForce = weapon.recoil;
 		if (facingRight) {
 			
-			_recoil *= -1f;
+			recoilForce *= -1f;
 			
 		}
 
-		rigidbody2D.AddForce (_recoil);
+		rigidbody2D.AddForce (recoilForce);
 
 	}
 
@@ -254,12 +254,12 @@ public class CCPlayer : CCObject {
 			if (animatorState.nameHash == Animator.StringToHash ("Base Layer.Player1RunAnimation")) {
 
 				float vel = Mathf.Abs (rigidbody2D.velocity.x);
-				float a1 = 0.2f;
-				float b1 = 1.5f;
+				float minSpeed = 0.2f;
+				float maxAnimationSpeed = 1.5f;
 
-				float fractureOfMaxHSpeed = (vel - a1) *  (b1 - a1) / (maxHSpeed - a1) + a1;
+				float runAnimationSpeed = (vel - minSpeed) *  (maxAnimationSpeed - minSpeed) / (maxHSpeed - minSpeed) + minSpeed;
 
-				animator.speed = fractureOfMaxHSpeed;
+				animator.speed = runAnimationSpeed;
 
 			} else {
 

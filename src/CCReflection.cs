@@ -86,8 +86,8 @@ public class CCReflection : MonoBehaviour
         FieldInfo field = GetFieldInfo(key);
         if (field != null)
         {
-            CCMapProperty[] mapObject = (CCMapProperty[])field.GetCustomAttributes(typeof(CCMapProperty), true);
-            if (mapObject.Length == 1)
+            CCMapProperty[] mapProperties = (CCMapProperty[])field.GetCustomAttributes(typeof(CCMapProperty), true);
+            if (mapProperties.Length == 1)
             {
                 switch (field.FieldType.ToString())
                 {

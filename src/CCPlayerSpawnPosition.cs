@@ -2,7 +2,4 @@ using UnityEngine;
 
 public class CCPlayerSpawnPosition : CCObject
 {
-	public CCPlayerSpawnPosition()
-	{
-	}
 }

@@ -36,8 +36,14 @@ public class GameTests
 			"facingRight", "false", "resize", "1.5", "target", "Target", "targetLaterDelay", "250");
 		CultureInfo culture = CultureInfo.CurrentCulture;
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-		Scene.RunFrame();
-		CultureInfo.CurrentCulture = culture;
+		try
+		{
+			Scene.RunFrame();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 		Assert.Equal(new Vector2(1.5f, -2), probe.offset);
 		Assert.Equal(7, probe.count);
 		Assert.Equal("door", probe.label);

@@ -504,7 +504,7 @@ public class CCObject
 	{
 	}
 
-	public virtual void OnTriggerExitPlayer(CCPlayer obj)
+	public virtual void OnTriggerExitPlayer(CCPlayer player)
 	{
 	}
 

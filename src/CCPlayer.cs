@@ -165,8 +165,8 @@ public class CCPlayer : CCObject {
 
 	public void CollectDefaultWeapon () {
 		
-		CCWeapon weaponPrefab = Instantiate (defaultWeapon, Vector2.zero, Quaternion.identity) as CCWeapon;
-		CollectWeapon (weaponPrefab, false);
+		CCWeapon weaponInstance = Instantiate (defaultWeapon, Vector2.zero, Quaternion.identity) as CCWeapon;
+		CollectWeapon (weaponInstance, false);
 
 	}
 

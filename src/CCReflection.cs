@@ -55,28 +55,28 @@ public class CCReflection : MonoBehaviour
         if (key.EndsWith("Delay"))
         {
             key = key.Remove(key.IndexOf("Delay"), "Delay".Length);
-            FieldInfo targetDelays = GetFieldInfo("targetDelays");
-            if (targetDelays != null)
+            FieldInfo targetDelaysField = GetFieldInfo("targetDelays");
+            if (targetDelaysField != null)
             {
                 if (key == string.Empty)
                 {
                     key = "Default";
                 }
-                var delayVar = (Dictionary<string, int>)targetDelays.GetValue(this);
-                delayVar.Add(key, int.Parse(value));
+                var targetDelays = (Dictionary<string, int>)targetDelaysField.GetValue(this);
+                targetDelays.Add(key, int.Parse(value));
             }
         }
         else
         {
-            FieldInfo targets = GetFieldInfo("targets");
-            if (targets != null)
+            FieldInfo targetsField = GetFieldInfo("targets");
+            if (targetsField != null)
             {
                 if (key == string.Empty)
                 {
                     key = "Default";
                 }
-                var targetsVar = (Dictionary<string, string>)targets.GetValue(this);
-                targetsVar.Add(key, value);
+                var targets = (Dictionary<string, string>)targetsField.GetValue(this);
+                targets.Add(key, value);
             }
         }
     }

@@ -50,20 +50,18 @@ public class CCOneWayPlatform : CCObject {
 
         for (int i = 0; i <= height / lineHeight; i++)
         {
-            float y = startY;
-            y -= lineHeight * i;
-            Hit(x0, x1, y);
+            Hit(x0, x1, startY - lineHeight * i);
         }
     }
 
 	public void Hit(float x0, float x1, float y)
     {
-        RaycastHit2D[] hit = DrawLineCast(new Vector2(x0, y), new Vector2(x1, y));
-        if (hit.Length > 0)
+        RaycastHit2D[] hits = DrawLineCast(new Vector2(x0, y), new Vector2(x1, y));
+        if (hits.Length > 0)
         {
-            for (int i = 0; i < hit.Length; i++)
+            for (int i = 0; i < hits.Length; i++)
             {
-                RaycastHit2D rayHit = hit[i];
+                RaycastHit2D rayHit = hits[i];
 
                 if (rayHit.collider.rigidbody2D != null)
                 {

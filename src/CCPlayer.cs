@@ -500,9 +500,8 @@ public class CCPlayer : CCObject {
 				Vector2 startPosition = centerPoint.position;
 				Vector2 currentPosition = transform.TransformPoint (wallCheck);
 				startPosition.y = currentPosition.y;
-				float px = wallCheck.x;
 
-				RaycastHit2D raycast = Physics2D.Raycast (startPosition, direction, px, whatIsWall);
+				RaycastHit2D raycast = Physics2D.Raycast (startPosition, direction, wallCheck.x, whatIsWall);
 				if (raycast.collider != null) {
 
 					if (!Physics2D.GetIgnoreCollision (boxCollider, raycast.collider)) {

@@ -548,11 +548,11 @@ public class CCPlayer : CCObject {
 		
 		foreach (Vector2 groundCheck in groundChecks) {
 			
-			Vector2 position = centerPoint.position;
+			Vector2 startPosition = centerPoint.position;
 			Vector2 currentPosition = transform.TransformPoint (groundCheck);
-			position.x = currentPosition.x;
+			startPosition.x = currentPosition.x;
 
-			RaycastHit2D[] raycasts = Physics2D.RaycastAll (position, Vector2.up, groundCheck.y, whatIsGround);
+			RaycastHit2D[] raycasts = Physics2D.RaycastAll (startPosition, Vector2.up, groundCheck.y, whatIsGround);
 
 			foreach (RaycastHit2D raycast in raycasts) {
 

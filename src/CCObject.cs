@@ -220,10 +220,7 @@ public class CCObject
         {
 		    Vector3 offsetAfterFlip = new Vector3(boxCollider.size.x, 0, 0);
 		
-		    Vector2 offset = new Vector2();
-		    offset.x = (boxCollider.center.x - boxCollider.size.x / 2) * 2;
-
-		    offsetAfterFlip.x += offset.x;
+		    offsetAfterFlip.x += (boxCollider.center.x - boxCollider.size.x / 2) * 2;
 		
 		    if(facingRight) offsetAfterFlip *= -1;
 		    transform.position += offsetAfterFlip;

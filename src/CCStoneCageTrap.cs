@@ -53,8 +53,8 @@ public class CCStoneCageTrap : CCObject {
 			}
 		}
 
-		GameObject stones = Instantiate(stonePackPrefab, transform.position, Quaternion.identity) as GameObject;
-		stones.transform.parent = gameObject.transform;
+		GameObject stonePack = Instantiate(stonePackPrefab, transform.position, Quaternion.identity) as GameObject;
+		stonePack.transform.parent = gameObject.transform;
 		empty = false;
 		spriteRenderer.sprite = closeSprite;
 	}
